@@ -3,6 +3,7 @@ using System.IO.Ports;
 using System.IO;
 using System.Diagnostics;
 using System.Security.Permissions;
+using System.Threading;
 
 namespace ElraNixCs
 {
@@ -14,12 +15,50 @@ namespace ElraNixCs
 	{
 		bool userOpen;
 		Stream SafeBaseStream;
+		int openCount;
+		SerialDataReceivedEventHandler monoDataReceived;
+
+		// Mono's SerialPort never raises DataReceived, so under Mono a background reader raises it
+		// while bytes wait, one reader per Open that ends when that open ends; on Windows the base
+		// event alone is raised.
+		public new event SerialDataReceivedEventHandler DataReceived
+		{
+			add { base.DataReceived += value; monoDataReceived += value; }
+			remove { base.DataReceived -= value; monoDataReceived -= value; }
+		}
 
 		public new void Open()
 		{
 			base.Open();
 			userOpen = true;
 			SafeBaseStream = this.BaseStream;
+			if (Type.GetType("Mono.Runtime") != null)
+			{
+				int nOpen = ++openCount;
+				new Thread(() => MonoReader(nOpen)) { IsBackground = true }.Start();
+			}
+		}
+
+		void MonoReader(int nOpen)
+		{
+			try
+			{
+				while (nOpen == openCount && IsOpen)
+				{
+					if (BytesToRead == 0 || monoDataReceived == null)
+						Thread.Sleep(1);
+					else
+						// A handler added twice finds nothing left to read, and Mono's Read of
+						// no bytes waits for more, so each is called only while bytes wait.
+						foreach (SerialDataReceivedEventHandler handler in monoDataReceived.GetInvocationList())
+							if (BytesToRead > 0)
+								handler(this, null);
+				}
+			}
+			catch (Exception)
+			{
+				// The port was closed while the reader asked it.
+			}
 		}
 
 		protected override void Dispose(bool disposing)
