@@ -424,11 +424,10 @@ namespace BriteRo
 		//キャンセル
 		private void buttonCancel_Click(object sender, System.EventArgs e)
 		{
-			if(mFrm.m_bOnLine && mFrm.m_strComPort!=""){
-				// On cancel, reopens the port that was in use before the scan closed it.
-				if(!mFrm.Bsl.OpenNTx(mFrm.m_strComPort, mFrm.g_nBaudRate, mFrm.g_nByteSize, mFrm.g_nParity, mFrm.g_nStopBits)){
-					mFrm.m_bOnLine = false;
-				}
+			if(mFrm.m_strComPort!=""){
+				// On cancel, reopens the port that was in use before the scan closed it; Load has
+				// dropped the online flag, so the reopen sets it again.
+				mFrm.m_bOnLine = mFrm.Bsl.OpenNTx(mFrm.m_strComPort, mFrm.g_nBaudRate, mFrm.g_nByteSize, mFrm.g_nParity, mFrm.g_nStopBits);
 			}
 
 		}

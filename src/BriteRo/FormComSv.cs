@@ -111,7 +111,7 @@ namespace BriteRo
                         mFrm.m_lReadData[nX + 51] = mFrm.m_lParaData[nX + 51];
                     else
                     {
-                        mFrm.ComErrorl(nX);
+                        mFrm.ComErrorl(nX + 51);
                         m_bRet = false;
                         break;
                     }
