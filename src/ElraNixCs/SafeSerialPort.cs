@@ -15,7 +15,7 @@ namespace ElraNixCs
 	{
 		bool userOpen;
 		Stream SafeBaseStream;
-		int openCount;
+		volatile int openCount;
 		SerialDataReceivedEventHandler monoDataReceived;
 
 		// Mono's SerialPort never raises DataReceived, so under Mono a background reader raises it
