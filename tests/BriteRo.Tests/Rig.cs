@@ -20,10 +20,11 @@ sealed class Drive : IDisposable
     public Drive(string strArgs)
     {
         string strDir = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(System.IO.Path.Combine(strDir, "stubs", "drive.py")))
+        string strScript;
+        while (!File.Exists(strScript = System.IO.Path.Combine(strDir, "stubs", "drive.py")))
             strDir = Directory.GetParent(strDir).FullName;
         m_proc = Process.Start(new ProcessStartInfo("python3", string.Format("\"{0}\" \"{1}\" {2}",
-            System.IO.Path.Combine(strDir, "stubs", "drive.py"), Path, strArgs))
+            strScript, Path, strArgs))
             { UseShellExecute = false, RedirectStandardOutput = true });
         m_proc.StandardOutput.ReadLine();
     }
