@@ -22,6 +22,7 @@ parser.add_argument("--comment", default="STAND-IN", help="comment (R9991, R91)"
 parser.add_argument("--id", type=int, default=0, help="the ID that Inn addresses")
 parser.add_argument("--items", type=int, default=111, help="items at or above this count answer NAK")
 parser.add_argument("--save-wait", type=float, default=0.5, help="seconds that Y99 and P9999,0 take")
+parser.add_argument("--late", default="", help="a command answered only after 0.7 s, past the driver's wait")
 args = parser.parse_args()
 values = list(range(111))
 
@@ -30,6 +31,8 @@ def answer(cmd):
     """Returns ACK or NAK for a command that sets, the value text for one that asks."""
     head, _, arg = cmd.partition(",")
     kind, num = head[:1], head[1:]
+    if cmd == args.late:
+        time.sleep(0.7)
     if kind == "I":
         return ACK if int(num) == args.id else NAK
     if head in ("Y99", "P9999"):

@@ -43,6 +43,7 @@ namespace ElraNixCs
         private string[] sUnitName = { "10PMK106_9600ppr", "23KMK358_16000ppr" };
 
         private object syncobj = new object();
+        private object eotSync = new object();
 
         private Encoding encUni = Encoding.GetEncoding("utf-16");
         private Encoding encSjis = Encoding.GetEncoding("shift-jis");
@@ -79,8 +80,8 @@ namespace ElraNixCs
             commPort.DataBits = 8;
             commPort.StopBits = StopBits.One;
             commPort.Parity = Parity.None;
-            // Each call adds another handler without removing the previous one, so reopening makes
-            // every received chunk go to one more handler.
+            // The handler added by an earlier open is removed first, so each chunk goes to one handler.
+            commPort.DataReceived -= new SerialDataReceivedEventHandler(SerialPort_DataReceived);
             commPort.DataReceived += new SerialDataReceivedEventHandler(SerialPort_DataReceived);
 
             // ポートを開く
@@ -131,6 +132,7 @@ namespace ElraNixCs
             // Parity.None and 1 is StopBits.One.
             commPort.Parity = (Parity)nParity;
             commPort.StopBits = (StopBits)nStopBits;
+            commPort.DataReceived -= new SerialDataReceivedEventHandler(SerialPort_DataReceived);
             commPort.DataReceived += new SerialDataReceivedEventHandler(SerialPort_DataReceived);
 
             // ポートを開く
@@ -358,7 +360,7 @@ namespace ElraNixCs
                         str = encUni.GetString(uni);
                         rc = true;
                         // One completed line has been consumed.
-                        RecvEot--;
+                        lock (eotSync) RecvEot--;
 
                         break;
                     }
@@ -396,7 +398,7 @@ namespace ElraNixCs
 
                     if (c == CR)
                     {
-                        RecvEot++;
+                        lock (eotSync) RecvEot++;
                     }
                 }
             }
@@ -424,8 +426,10 @@ namespace ElraNixCs
                 for (int i = 0; i < 5; i++)
                 {
                     // Anything buffered before the command is discarded by moving the read index
-                    // up to the write index.
+                    // up to the write index, with its line count and any partial line.
                     RecvRptr = RecvWptr;
+                    RecvEot = 0;
+                    rcvByte.Clear();
 
                     if (DataSend(cmd))
                     {

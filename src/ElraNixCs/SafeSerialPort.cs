@@ -48,11 +48,7 @@ namespace ElraNixCs
 					if (BytesToRead == 0 || monoDataReceived == null)
 						Thread.Sleep(1);
 					else
-						// A handler added twice finds nothing left to read, and Mono's Read of
-						// no bytes waits for more, so each is called only while bytes wait.
-						foreach (SerialDataReceivedEventHandler handler in monoDataReceived.GetInvocationList())
-							if (BytesToRead > 0)
-								handler(this, null);
+						monoDataReceived(this, null);
 				}
 			}
 			catch (Exception)

@@ -27,6 +27,22 @@ public class ElraNixTests
     }
 
     [Fact]
+    public void ALateReplyIsNotTakenForTheNextOne()
+    {
+        using (Drive drive = new Drive("--late S91"))
+        {
+            ElraNix bsl = new ElraNix();
+            string str;
+            Assert.True(bsl.OpenNTx(drive.Path, 19200, 8, 0, 1));
+            Assert.False(bsl.GetData("S91", out str));
+            System.Threading.Thread.Sleep(400);
+            Assert.True(bsl.GetData("S99", out str));
+            Assert.Equal("S99,0210", str);
+            bsl.Close();
+        }
+    }
+
+    [Fact]
     public void ClosedOrMissingPortsFail()
     {
         ElraNix bsl = new ElraNix();
