@@ -76,6 +76,7 @@ namespace BriteRo
 			}
 
 			ListViewItem item1 = new ListViewItem();
+			item1.Tag = mFrm.SaveDataCs.m_nVer;  //この機器のファームウェアVer
 			if(mFrm.SaveDataCs.g_nDevSelect_S==0){
 				item1.Text = mFrm.arrayPort[nComNum];  //COMポート
 			}
@@ -123,7 +124,10 @@ namespace BriteRo
 							}
 						}
 					}
+					entity.Dispose();
 				}
+				enties.Dispose();
+				entityClass.Dispose();
 
 				if(mFrm.arrayPort.Count==0){
 					MessageBox.Show(this, "COMポートが見つかりませんでした。", "警告",
@@ -190,14 +194,25 @@ namespace BriteRo
 					// Each port is opened, queried and closed in turn, so only one port is held at
 					// a time.
 					if(mFrm.Bsl.OpenBSx(mFrm.arrayPort[i])){
-						UnitComSv(i);
+						try {
+							UnitComSv(i);
+						}
+						catch (Exception ex) {
+							// A reply that cannot be parsed leaves the drive off the list.
+							Trace.WriteLine("The process failed: " + ex.ToString());
+						}
 						mFrm.Bsl.Close();
 					}
 				}
 			}
 			else{//ELRANIXまたはFE-SERVOを選択した場合
 				if(mFrm.Bsl.OpenNTx(mFrm.SaveDataCs.g_strComPort_S, mFrm.g_nBaudRate, mFrm.g_nByteSize, mFrm.g_nParity, mFrm.g_nStopBits)){
-					UnitComSv(0);
+					try {
+						UnitComSv(0);
+					}
+					catch (Exception ex) {
+						Trace.WriteLine("The process failed: " + ex.ToString());
+					}
 					mFrm.Bsl.Close();
 				}
 			}
@@ -386,6 +401,7 @@ namespace BriteRo
 				strPC001_0 = item1.SubItems[1].Text;
 
 				mFrm.m_strOtherModel = "";
+				mFrm.SaveDataCs.m_nVer = (int)item1.Tag;  //選択した機器のファームウェアVer
 				if(strPC001_0.CompareTo("ElraNix BSL")==0){//ElraNix BSLの場合
 					// Version gates pick the number of setting items: 97 items when the version
 					// check against 528 fails, 40 when only the check against 512 fails, otherwise

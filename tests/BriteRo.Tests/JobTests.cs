@@ -87,19 +87,24 @@ public class JobTests
         }
     }
 
-    // ELRANIX / FE-SERVO finds a drive of another ID; EX-SERVO's WMI scan lists no port on Mono.
+    // ELRANIX / FE-SERVO finds a drive of another ID, or one whose version is not hex; EX-SERVO's WMI
+    // scan lists no port on Mono.
     [Theory]
-    [InlineData(1)]
-    [InlineData(0)]
-    public void NoDriveAnsweringLeavesTheWindowOffLine(int nDevSelect)
+    [InlineData(1, "--id 7")]
+    [InlineData(1, "--version 02X0")]
+    [InlineData(0, "--id 7")]
+    public void NoDriveAnsweringLeavesTheWindowOffLine(int nDevSelect, string strDriveArgs)
     {
-        using (Rig rig = new Rig("--id 7"))
+        using (Rig rig = new Rig(strDriveArgs))
         {
             rig.Connect(nDevSelect);
 
             Assert.Equal("有効なElraNixが見つかりませんでした。", rig.Messages.Last());
             Assert.False(rig.Main.m_bOnLine);
             Assert.Equal("未接続", rig["labelOnLine"].Text);
+            string str;
+            Assert.False(rig.Main.Bsl.GetData("S91", out str));
+            Assert.Equal(ElraNixCs.ElraNix.COM_ERR_ISOPEN, rig.Main.Bsl.m_bErrKind);
         }
     }
 
