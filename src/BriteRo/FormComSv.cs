@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.IO.Ports;
+using ElraNixCs;
 
 namespace BriteRo
 {
@@ -158,9 +159,9 @@ namespace BriteRo
                         m_bParaWriteSuccess = true;
                     else
                     {
-                        // With error kind 2, this item is skipped without reporting and the loop
+                        // On a NAK, this item is skipped without reporting and the loop
                         // goes on to the next one.
-                        if (mFrm.Bsl.m_bErrKind == 2)
+                        if (mFrm.Bsl.m_nErrKind == ElraNix.COM_ERR_NAK)
                             continue;
                         mFrm.ComErrorl(nX);
                         m_bRet = false;
@@ -184,7 +185,7 @@ namespace BriteRo
                         m_bParaWriteSuccess = true;
                     else
                     {
-                        if (mFrm.Bsl.m_bErrKind == 2)
+                        if (mFrm.Bsl.m_nErrKind == ElraNix.COM_ERR_NAK)
                             continue;
                         mFrm.ComErrorl(nX + 51);
                         m_bRet = false;

@@ -37,7 +37,7 @@ namespace ElraNixCs
         public byte[] RecvBuf = new byte[BUFSZ];
         public byte byOutDat, byInDat;
         public bool bRetry;
-        public int m_bErrKind;
+        public int m_nErrKind;
         public bool bSaveFlg;
 
         private string[] sUnitName = { "10PMK106_9600ppr", "23KMK358_16000ppr" };
@@ -104,7 +104,7 @@ namespace ElraNixCs
             }
             catch
             {
-                m_bErrKind = COM_ERR_COM;
+                m_nErrKind = COM_ERR_COM;
                 rc = false;
             }
             finally
@@ -152,7 +152,7 @@ namespace ElraNixCs
             }
             catch
             {
-                m_bErrKind = COM_ERR_COM;
+                m_nErrKind = COM_ERR_COM;
                 rc = false;
             }
             finally
@@ -207,7 +207,7 @@ namespace ElraNixCs
 
             if (!commPort.IsOpen)
             {
-                m_bErrKind = COM_ERR_ISOPEN;
+                m_nErrKind = COM_ERR_ISOPEN;
                 return rc;
             }
 
@@ -291,11 +291,11 @@ namespace ElraNixCs
             {
                 if (RecvRes == 0)
                 {
-                    m_bErrKind = COM_ERR_TIMEOUT;   // ﾀｲﾑｱｳﾄ
+                    m_nErrKind = COM_ERR_TIMEOUT;   // ﾀｲﾑｱｳﾄ
                 }
                 else
                 {
-                    m_bErrKind = COM_ERR_NAK;   // NAK受信
+                    m_nErrKind = COM_ERR_NAK;   // NAK受信
                 }
                 System.Diagnostics.Trace.WriteLine("WaitResponse : NAK");
 
@@ -318,7 +318,7 @@ namespace ElraNixCs
                     RecvRptr = RecvWptr;
                     RecvEot = 0;
                     rc = false;
-                    m_bErrKind = COM_ERR_TIMEOUT;   // ﾀｲﾑｱｳﾄ
+                    m_nErrKind = COM_ERR_TIMEOUT;   // ﾀｲﾑｱｳﾄ
                     System.Diagnostics.Trace.WriteLine("GetRecvData : TMO");
                     break;
                 }
@@ -418,7 +418,7 @@ namespace ElraNixCs
                 // tries and the result is false.
                 if (!commPort.IsOpen)
                 {
-                    m_bErrKind = COM_ERR_ISOPEN;
+                    m_nErrKind = COM_ERR_ISOPEN;
                 }
 
                 // Up to 5 attempts are made, but a failed reply is retried only when bRetry is
@@ -457,7 +457,7 @@ namespace ElraNixCs
             {
                 if (!commPort.IsOpen)
                 {
-                    m_bErrKind = COM_ERR_ISOPEN;
+                    m_nErrKind = COM_ERR_ISOPEN;
                     return rc;
                 }
 

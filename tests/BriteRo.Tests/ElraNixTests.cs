@@ -15,7 +15,7 @@ public class ElraNixTests
             Assert.Equal("S91,ElraNix BSL", str);
             Assert.True(bsl.SetData("Y05,-123"));
             Assert.False(bsl.SetData("W59,1"));
-            Assert.Equal(ElraNix.COM_ERR_NAK, bsl.m_bErrKind);
+            Assert.Equal(ElraNix.COM_ERR_NAK, bsl.m_nErrKind);
 
             // Closed and at once reopened, the port still hears each reply once.
             bsl.Close();
@@ -48,8 +48,8 @@ public class ElraNixTests
         ElraNix bsl = new ElraNix();
         string str;
         Assert.False(bsl.GetData("S91", out str));
-        Assert.Equal(ElraNix.COM_ERR_ISOPEN, bsl.m_bErrKind);
+        Assert.Equal(ElraNix.COM_ERR_ISOPEN, bsl.m_nErrKind);
         Assert.False(bsl.OpenBSx("/nonexistent/ttyBriteRo"));
-        Assert.Equal(ElraNix.COM_ERR_COM, bsl.m_bErrKind);
+        Assert.Equal(ElraNix.COM_ERR_COM, bsl.m_nErrKind);
     }
 }

@@ -104,7 +104,7 @@ public class JobTests
             Assert.Equal("未接続", rig["labelOnLine"].Text);
             string str;
             Assert.False(rig.Main.Bsl.GetData("S91", out str));
-            Assert.Equal(ElraNixCs.ElraNix.COM_ERR_ISOPEN, rig.Main.Bsl.m_bErrKind);
+            Assert.Equal(ElraNixCs.ElraNix.COM_ERR_ISOPEN, rig.Main.Bsl.m_nErrKind);
         }
     }
 
