@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using ElraNixCs;
 using System.IO.Ports;
 
 namespace ElraNixCs
@@ -90,7 +89,6 @@ namespace ElraNixCs
                 // The ring and its counters are reset before Open so that no event can see stale
                 // indices.
                 Array.Clear(RecvBuf, 0, BUFSZ);
-                Array.Clear(RecvBuf, 0, BUFSZ);
                 RecvWptr = 0;
                 RecvRptr = 0;
                 RecvRes = 0;
@@ -106,9 +104,6 @@ namespace ElraNixCs
             {
                 m_nErrKind = COM_ERR_COM;
                 rc = false;
-            }
-            finally
-            {
             }
 
             return rc;
@@ -139,7 +134,6 @@ namespace ElraNixCs
             try
             {
                 Array.Clear(RecvBuf, 0, BUFSZ);
-                Array.Clear(RecvBuf, 0, BUFSZ);
                 RecvWptr = 0;
                 RecvRptr = 0;
                 RecvRes = 0;
@@ -154,9 +148,6 @@ namespace ElraNixCs
             {
                 m_nErrKind = COM_ERR_COM;
                 rc = false;
-            }
-            finally
-            {
             }
 
             return rc;
@@ -182,9 +173,6 @@ namespace ElraNixCs
                 RecvEot = 0;
             }
             catch
-            {
-            }
-            finally
             {
             }
         }
@@ -251,11 +239,11 @@ namespace ElraNixCs
             // A save to EEPROM needs up to 8000 ms, while other commands get 500 ms.
             if (bSaveFlg)
             {
-                lWaitMiliSec = 8000;    // EF2PROM書込み待ち時間
+                lWaitMiliSec = 8000;    // EEPROM書込み待ち時間
             }
             else
             {
-                lWaitMiliSec = 500;     // 通常時待ち時間
+                lWaitMiliSec = RESTMO;  // 通常時待ち時間
             }
             System.Diagnostics.Stopwatch sw = new System.Diagnostics.Stopwatch();
             sw.Start();
