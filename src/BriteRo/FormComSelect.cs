@@ -185,10 +185,6 @@ namespace BriteRo
 			}
 			
 			if(mFrm.SaveDataCs.g_nDevSelect_S==0){//ST&FE-SERVOの時
-				//ポート一覧リストをリストに入れる
-				string[] sArray=SerialPort.GetPortNames();
-				Array.Sort(sArray);
-
 				//bslにCOMポートを渡す
 				for(int i=0;i<mFrm.arrayPort.Count; i++){
 					// Each port is opened, queried and closed in turn, so only one port is held at
@@ -369,8 +365,7 @@ namespace BriteRo
 				m_bOk = false;
 				return;
 			}
-			ListViewItem item1 = new ListViewItem();
-			item1 = listView1.SelectedItems[0];
+			ListViewItem item1 = listView1.SelectedItems[0];
 
 			if(mFrm.SaveDataCs.g_nDevSelect_S==0){
 				if(mFrm.Bsl.OpenBSx(item1.Text)){
