@@ -90,7 +90,7 @@ namespace BriteRo
                         mFrm.m_lReadData[nX] = mFrm.m_lParaData[nX];
                     else
                     {
-                        mFrm.ComErrorl(nX);
+                        mFrm.ComError(nX);
                         m_bRet = false;
                         break;
                     }
@@ -112,7 +112,7 @@ namespace BriteRo
                         mFrm.m_lReadData[nX + 51] = mFrm.m_lParaData[nX + 51];
                     else
                     {
-                        mFrm.ComErrorl(nX + 51);
+                        mFrm.ComError(nX + 51);
                         m_bRet = false;
                         break;
                     }
@@ -120,7 +120,7 @@ namespace BriteRo
             }
             else
             {
-                mFrm.ComErrorl(90);
+                mFrm.ComError(90);
                 m_bRet = false;
             }
         }
@@ -163,7 +163,7 @@ namespace BriteRo
                         // goes on to the next one.
                         if (mFrm.Bsl.m_nErrKind == ElraNix.COM_ERR_NAK)
                             continue;
-                        mFrm.ComErrorl(nX);
+                        mFrm.ComError(nX);
                         m_bRet = false;
                         break;
                     }
@@ -187,7 +187,7 @@ namespace BriteRo
                     {
                         if (mFrm.Bsl.m_nErrKind == ElraNix.COM_ERR_NAK)
                             continue;
-                        mFrm.ComErrorl(nX + 51);
+                        mFrm.ComError(nX + 51);
                         m_bRet = false;
                         break;
                     }
@@ -195,7 +195,7 @@ namespace BriteRo
             }
             else
             {
-                mFrm.ComErrorl(90);
+                mFrm.ComError(90);
                 m_bRet = false;
             }
         }
@@ -236,7 +236,7 @@ namespace BriteRo
                         {
                             // The error code passed here is the command number, as with 90 and
                             // 9999.
-                            mFrm.ComErrorl(99);
+                            mFrm.ComError(99);
                             m_bRet = false;
                         }
                         else
@@ -245,7 +245,7 @@ namespace BriteRo
                             mFrm.Bsl.bSaveFlg = true;
                             if (!mFrm.Bsl.SetData("P9999,0"))
                             {
-                                mFrm.ComErrorl(9999);
+                                mFrm.ComError(9999);
                                 m_bRet = false;
                             }
                         }

@@ -54,7 +54,7 @@ namespace BriteRo
         }
 
         // 通信エラー
-        public void ComErrorl(int nNo)
+        public void ComError(int nNo)
         {
             MessageBox.Show(
                 this,
