@@ -15,7 +15,7 @@ namespace BriteRo
         public FormMain mFrm;
 
         // 通信切り分け
-        public int m_nComKind = 0;
+        public int m_nComKind = COM_KIND_READ;
 
         // 結果
         public bool m_bParaWriteSuccess = false;
